@@ -4,7 +4,6 @@ using System.Web;
 using System.IO;
 using SuperMap.RealEstate.WorkFlow.Instance.Business;
 using SuperMap.RealEstate.HighWay.Running.Business;
-using SuperMap.RealEstate.HighWay.Running.Interface;
 
 namespace SuperMap.RealEstate.HighWay.Plugins
 {

@@ -1,8 +1,6 @@
 using System;
 using SuperMap.RealEstate.WorkFlow.Instance.Business;
 using SuperMap.RealEstate.HighWay.Running.Business;
-using SuperMap.RealEstate.HighWay.Running.Interface;
-using SuperMap.RealEstate.HighWay.Storage.Interface;
 
 namespace SuperMap.RealEstate.HighWay.Plugins
 {

@@ -2,7 +2,6 @@ using System;
 using SuperMap.RealEstate.WorkFlow.Instance.Business;
 using SuperMap.RealEstate.HighWay.Running.Business;
 using System.Web;
-using SuperMap.RealEstate.HighWay.Running.Interface;
 
 namespace SuperMap.RealEstate.HighWay.Plugins
 {

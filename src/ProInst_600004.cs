@@ -2,11 +2,8 @@ using System;
 using System.IO;
 using System.Web;
 using SuperMap.RealEstate;
-using SuperMap.RealEstate.AppPlatform;
-using SuperMap.RealEstate.AppPlatform.Parameter;
 using SuperMap.RealEstate.WorkFlow;
 using SuperMap.RealEstate.HighWay.Running.Business;
-using SuperMap.RealEstate.HighWay.Running.References;
 
 namespace SuperMap.RealEstate.HighWay.Plugins
 {
