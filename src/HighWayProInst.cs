@@ -168,8 +168,6 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             // 入库需要入公用库的数据
             PutInStorageCommonInfo(_HIGHWAYPROINST);
 
-            // This switch has no 600005 or 600006 case, so those types reach the default and throw
-            // here, after the shared copy is done.
             switch (WorkFlowProInst.Operation_Type_BaseValue)
             {
                 case 100100:
@@ -253,6 +251,18 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                     result = _ProInst_600004.PutInStorage(WorkFlowProInst, out strMessage);
                     this.ErrorString += strMessage;
                     break;
+                case 600005:
+                    result = false;
+                    _ProInst_600005 = new ProInst_600005(_HIGHWAYPROINST);
+                    result = _ProInst_600005.PutInStorage(WorkFlowProInst, out strMessage);
+                    this.ErrorString += strMessage;
+                    break;
+                case 600006:
+                    result = false;
+                    _ProInst_600006 = new ProInst_600006(_HIGHWAYPROINST);
+                    result = _ProInst_600006.PutInStorage(WorkFlowProInst, out strMessage);
+                    this.ErrorString += strMessage;
+                    break;
                 case 900100:
                     result = false;
                     _ProInst_900100 = new ProInst_900100(_HIGHWAYPROINST);
@@ -277,8 +287,6 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             // 移除办件相关审批表，转存储留到需要时再处理
             DeleteCommonInfo(_HIGHWAYPROINST);
 
-            // This switch has no 600005 or 600006 case, so those types throw after their sheets
-            // have already been deleted.
             switch (WorkFlowProInst.Operation_Type_BaseValue)
             {
                 case 100100:
@@ -360,6 +368,18 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                     result = false;
                     _ProInst_600004 = new ProInst_600004(_HIGHWAYPROINST);
                     result = _ProInst_600004.DeleteProcess(WorkFlowProInst, out strMessage);
+                    this.ErrorString += strMessage;
+                    break;
+                case 600005:
+                    result = false;
+                    _ProInst_600005 = new ProInst_600005(_HIGHWAYPROINST);
+                    result = _ProInst_600005.DeleteProcess(WorkFlowProInst, out strMessage);
+                    this.ErrorString += strMessage;
+                    break;
+                case 600006:
+                    result = false;
+                    _ProInst_600006 = new ProInst_600006(_HIGHWAYPROINST);
+                    result = _ProInst_600006.DeleteProcess(WorkFlowProInst, out strMessage);
                     this.ErrorString += strMessage;
                     break;
                 case 900100:
