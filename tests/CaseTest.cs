@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using HighWayHost;
 using MySqlConnector;
 using Xunit;
 
@@ -57,6 +58,16 @@ namespace HighWay.Plugins.Tests
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// 经启动程序对流程实例 1 执行一项操作，返回插件的信息
+        /// </summary>
+        protected static string Run(string operation, bool expected)
+        {
+            string message;
+            Assert.Equal(expected, Program.Run(operation, 1, out message));
+            return message;
         }
 
         protected static string UploadedFile(string folder)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using HighWayHost;
 using SuperMap.RealEstate.HighWay.Plugins;
 using SuperMap.RealEstate.ServiceModel;
 using SuperMap.RealEstate.WorkFlow.Instance.Business;
@@ -56,13 +55,6 @@ namespace HighWay.Plugins.Tests
                 new object[] { 320100, Household, "CompactFile" },
                 new object[] { 320200, Household, "CompactFile" },
             });
-        }
-
-        private static string Run(string operation, bool expected)
-        {
-            string message;
-            Assert.Equal(expected, Program.Run(operation, 1, out message));
-            return message;
         }
 
         [Theory]
