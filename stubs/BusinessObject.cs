@@ -242,7 +242,7 @@ namespace SuperMap.RealEstate.ServiceModel
 
         private MySqlCommand CreateCommand(string sql, IDictionary<string, object> parameters)
         {
-            MySqlCommand command = new MySqlCommand(sql, Transaction.Connection, Transaction.DbTransaction);
+            MySqlCommand command = Transaction.CreateCommand(sql);
             if (parameters != null)
             {
                 foreach (KeyValuePair<string, object> parameter in parameters)

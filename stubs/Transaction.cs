@@ -14,36 +14,22 @@ namespace SuperMap.RealEstate.ServiceModel
         private MySqlTransaction _DbTransaction;
 
         /// <summary>
-        /// 当前事务的连接，第一次使用时打开
+        /// 在当前事务上创建命令；第一次使用时打开连接和事务
         /// </summary>
-        internal MySqlConnection Connection
+        internal MySqlCommand CreateCommand(string sql)
         {
-            get
+            if (_Connection == null)
             {
-                if (_Connection == null)
+                string connectionString = Environment.GetEnvironmentVariable("HIGHWAY_CONNECTION");
+                if (string.IsNullOrEmpty(connectionString))
                 {
-                    string connectionString = Environment.GetEnvironmentVariable("HIGHWAY_CONNECTION");
-                    if (string.IsNullOrEmpty(connectionString))
-                    {
-                        connectionString = "Server=127.0.0.1;User ID=highway;Password=highway;CharSet=utf8mb4";
-                    }
-                    _Connection = new MySqlConnection(connectionString);
-                    _Connection.Open();
-                    _DbTransaction = _Connection.BeginTransaction();
+                    connectionString = "Server=127.0.0.1;User ID=highway;Password=highway;CharSet=utf8mb4";
                 }
-                return _Connection;
+                _Connection = new MySqlConnection(connectionString);
+                _Connection.Open();
+                _DbTransaction = _Connection.BeginTransaction();
             }
-        }
-
-        /// <summary>
-        /// 当前连接上的数据库事务
-        /// </summary>
-        internal MySqlTransaction DbTransaction
-        {
-            get
-            {
-                return Connection == null ? null : _DbTransaction;
-            }
+            return new MySqlCommand(sql, _Connection, _DbTransaction);
         }
 
         /// <summary>
