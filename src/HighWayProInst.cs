@@ -41,7 +41,7 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             string strMessage = "";
             // Throws if no matching record exists, so nothing is deleted or dispatched for an
             // unknown case.
-            HIGHWAYPROINST _HIGHWAYPROINST = GetPropertyProinst(WorkFlowProInst);
+            HIGHWAYPROINST _HIGHWAYPROINST = ProInstHelper.GetPropertyProinst(WorkFlowProInst);
 
             // 移除办件相关审批表，转存储留到需要时再处理
             DeleteCommonInfo(_HIGHWAYPROINST);
@@ -163,7 +163,7 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             bool result = true;
 
             string strMessage = "";
-            HIGHWAYPROINST _HIGHWAYPROINST = GetPropertyProinst(WorkFlowProInst);
+            HIGHWAYPROINST _HIGHWAYPROINST = ProInstHelper.GetPropertyProinst(WorkFlowProInst);
 
             // 入库需要入公用库的数据
             PutInStorageCommonInfo(_HIGHWAYPROINST);
@@ -282,7 +282,7 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             // returned.
             bool result = false;
             string strMessage = "";
-            HIGHWAYPROINST _HIGHWAYPROINST = GetPropertyProinst(WorkFlowProInst);
+            HIGHWAYPROINST _HIGHWAYPROINST = ProInstHelper.GetPropertyProinst(WorkFlowProInst);
 
             // 移除办件相关审批表，转存储留到需要时再处理
             DeleteCommonInfo(_HIGHWAYPROINST);
