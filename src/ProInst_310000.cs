@@ -152,14 +152,14 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                             WHERE
 	                            A.HIGHWAYPROINST_ID = B.HIGHWAYPROINST_ID AND 
 	                            B.PROINST_ID = C.PROINST_ID AND C.PRODEF_NAME LIKE '%【%广%】%' AND 
-                                COMPACT_CODE IS NOT NULL ORDER BY COMPACT_CODE DESC");
+                                COMPACT_CODE IS NOT NULL ORDER BY LENGTH(COMPACT_CODE) DESC, COMPACT_CODE DESC");
                         if (dtMaxCode.Rows.Count > 0)
                         {
                             String temp = dtMaxCode.Rows[0]["COMPACT_CODE"].ToString();
-                            // Codes are sorted as text, so the first row is the highest number
-                            // only while all codes have the same number of digits. int.Parse
-                            // throws on a non-numeric code, and the catch turns that into a failed
-                            // archive.
+                            // Codes are sorted by length first, then as text, so the first row
+                            // is the highest number even after the count of digits grows.
+                            // int.Parse throws on a non-numeric code, and the catch turns that
+                            // into a failed archive.
                             COMPACT.COMPACT_CODE = (int.Parse(temp) + 1).ToString();
                         }
                         else

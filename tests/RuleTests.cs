@@ -11,7 +11,7 @@ namespace HighWay.Plugins.Tests
         [Theory]
         [InlineData("加油站租赁", "高速石油{0}0012", "高速石油{0}0013")]
         [InlineData("加油站租赁", null, "高速石油{0}0001")]
-        [InlineData("【广告】发布", "7", "8")]
+        [InlineData("【广告】发布", "9|10", "11")]
         [InlineData("【广告】发布", null, "1")]
         [InlineData("房屋租赁", "C-9", "C-1")]
         public void StoreNumbersContractByProcessName(string prodefName, string archivedCode, string expected)
@@ -21,9 +21,12 @@ namespace HighWay.Plugins.Tests
             if (archivedCode != null)
             {
                 Execute("INSERT INTO WORKFLOW_INSTANCE.T_PROINST VALUES (2, @name, 310000);"
-                    + "INSERT INTO HIGHWAY_STORAGE.T_HIGHWAYPROINST VALUES (20, 2, '');"
-                    + "INSERT INTO HIGHWAY_STORAGE.T_PROINSTCOMPACT VALUES (2, 20, @code)",
-                    "@name", prodefName, "@code", string.Format(archivedCode, DateTime.Now.Year));
+                    + "INSERT INTO HIGHWAY_STORAGE.T_HIGHWAYPROINST VALUES (20, 2, '');", "@name", prodefName);
+                string[] codes = string.Format(archivedCode, DateTime.Now.Year).Split('|');
+                for (int i = 0; i < codes.Length; i++)
+                {
+                    Execute("INSERT INTO HIGHWAY_STORAGE.T_PROINSTCOMPACT VALUES (@id, 20, @code)", "@id", i + 2, "@code", codes[i]);
+                }
             }
 
             Run("store", true);
