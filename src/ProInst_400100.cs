@@ -289,9 +289,14 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             {
                 SuperMap.RealEstate.HighWay.Storage.Business.FUNDAPPLY FUNDAPPLYStorageEntity = 
                     new SuperMap.RealEstate.HighWay.Storage.Business.FUNDAPPLY(WorkFlowProInst);
+                FUNDAPPLYStorageEntity.FUNDAPPLY_ID = FUNDAPPLY.FUNDAPPLY_ID;
 
-                // The fund request is inserted directly, with no check for an existing archive
-                // row.
+                // The fund request is replaced by id in the same way as the bill.
+                if (FUNDAPPLYStorageEntity.Select())
+                {
+                    FUNDAPPLYStorageEntity.Delete();
+                    FUNDAPPLYStorageEntity.ResetProperty();
+                }
                 FUNDAPPLYStorageEntity.CopyFrom(FUNDAPPLY, true);
                 FUNDAPPLYStorageEntity.Insert();
             }
@@ -303,8 +308,13 @@ namespace SuperMap.RealEstate.HighWay.Plugins
             {
                 SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT ATTACHMENTStorageEntity =
                     new SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT(WorkFlowProInst);
-                // Attachment records are inserted directly, one per running attachment, with no
-                // check for existing archive rows.
+                ATTACHMENTStorageEntity.ATTACHMENT_ID = ATTACHMENT_.ATTACHMENT_ID;
+                // Each attachment record is replaced by id in the same way as the bill.
+                if (ATTACHMENTStorageEntity.Select())
+                {
+                    ATTACHMENTStorageEntity.Delete();
+                    ATTACHMENTStorageEntity.ResetProperty();
+                }
                 ATTACHMENTStorageEntity.CopyFrom(ATTACHMENT_, true);
                 ATTACHMENTStorageEntity.Insert();
             }

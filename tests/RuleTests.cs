@@ -57,18 +57,20 @@ namespace HighWay.Plugins.Tests
         }
 
         [Fact]
-        public void StoreReplacesArchivedBillDetailAndCase()
+        public void StoreReplacesArchivedRowsWithTheSameId()
         {
             SeedCase(400100);
-            SeedRows(new[] { "T_EXPENSEBILL", "T_EXPENSEDETAIL" });
+            SeedRows(new[] { "T_EXPENSEBILL", "T_EXPENSEDETAIL", "T_FUNDAPPLY", "T_ATTACHMENT" });
             Execute("INSERT INTO HIGHWAY_STORAGE.T_EXPENSEBILL (EXPENSEBILL_ID, HIGHWAYPROINST_ID, PAYMENT_LOWER) VALUES (1, 10, 99);"
                 + "INSERT INTO HIGHWAY_STORAGE.T_EXPENSEDETAIL (EXPENSEDETAIL_ID, EXPENSEBILL_ID, BILL_AMOUNT) VALUES (1, 1, 99);"
+                + "INSERT INTO HIGHWAY_STORAGE.T_FUNDAPPLY VALUES (1, 10);"
+                + "INSERT INTO HIGHWAY_STORAGE.T_ATTACHMENT VALUES (1, 10, '旧.txt');"
                 + "INSERT INTO HIGHWAY_STORAGE.T_HIGHWAYPROINST VALUES (10, 1, '旧')");
 
             Run("store", true);
 
-            Assert.Equal("5|3|王五【财务】", Scalar("SELECT CONCAT_WS('|', B.PAYMENT_LOWER, D.BILL_AMOUNT, P.STAFF_NAME) FROM HIGHWAY_STORAGE.T_EXPENSEBILL B,"
-                + " HIGHWAY_STORAGE.T_EXPENSEDETAIL D, HIGHWAY_STORAGE.T_HIGHWAYPROINST P"));
+            Assert.Equal("5|3|王五【财务】|f.txt", Scalar("SELECT CONCAT_WS('|', B.PAYMENT_LOWER, D.BILL_AMOUNT, P.STAFF_NAME, A.ATTACHMENT_NAME) FROM HIGHWAY_STORAGE.T_EXPENSEBILL B,"
+                + " HIGHWAY_STORAGE.T_EXPENSEDETAIL D, HIGHWAY_STORAGE.T_HIGHWAYPROINST P, HIGHWAY_STORAGE.T_ATTACHMENT A"));
         }
     }
 }

@@ -129,6 +129,11 @@ namespace SuperMap.RealEstate.HighWay.Running.Business
         }
 
         /// <summary>
+        /// 附件编号
+        /// </summary>
+        public int? ATTACHMENT_ID { get { return GetValue<int?>("ATTACHMENT_ID"); } set { SetValue("ATTACHMENT_ID", value); } }
+
+        /// <summary>
         /// 附件文件名
         /// </summary>
         public string ATTACHMENT_NAME { get { return GetValue<string>("ATTACHMENT_NAME"); } set { SetValue("ATTACHMENT_NAME", value); } }
@@ -284,6 +289,11 @@ namespace SuperMap.RealEstate.HighWay.Running.Business
             : base(proInst, "HIGHWAY_RUNNING.T_FUNDAPPLY", "FUNDAPPLY_ID")
         {
         }
+
+        /// <summary>
+        /// 用资申请单编号
+        /// </summary>
+        public int? FUNDAPPLY_ID { get { return GetValue<int?>("FUNDAPPLY_ID"); } set { SetValue("FUNDAPPLY_ID", value); } }
     }
 
     /// <summary>

@@ -82,6 +82,11 @@ namespace SuperMap.RealEstate.HighWay.Storage.Business
             : base(proInst, "HIGHWAY_STORAGE.T_ATTACHMENT", "ATTACHMENT_ID")
         {
         }
+
+        /// <summary>
+        /// 附件编号
+        /// </summary>
+        public int? ATTACHMENT_ID { get { return GetValue<int?>("ATTACHMENT_ID"); } set { SetValue("ATTACHMENT_ID", value); } }
     }
 
     /// <summary>
@@ -219,6 +224,11 @@ namespace SuperMap.RealEstate.HighWay.Storage.Business
             : base(proInst, "HIGHWAY_STORAGE.T_FUNDAPPLY", "FUNDAPPLY_ID")
         {
         }
+
+        /// <summary>
+        /// 用资申请单编号
+        /// </summary>
+        public int? FUNDAPPLY_ID { get { return GetValue<int?>("FUNDAPPLY_ID"); } set { SetValue("FUNDAPPLY_ID", value); } }
     }
 
     /// <summary>
