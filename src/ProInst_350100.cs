@@ -77,9 +77,9 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 }
                 foreach (ATTACHMENT Temp_attachment in new ATTACHMENT(WorkFlowProInst).FillCollection("where PROINST_ID = " + this._HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
                 {
-                    SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT navigationAttachment = new SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT(WorkFlowProInst);
-                    navigationAttachment.CopyFrom(Temp_attachment, true);
-                    navigationAttachment.Insert();
+                    SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT nAttachment = new SuperMap.RealEstate.HighWay.Storage.Business.ATTACHMENT(WorkFlowProInst);
+                    nAttachment.CopyFrom(Temp_attachment, true);
+                    nAttachment.Insert();
                 }
                 // The instance is copied last, so a failure partway leaves child rows in storage
                 // with no instance row.
