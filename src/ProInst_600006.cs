@@ -42,18 +42,18 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 }
 
                 //删除收件单
-                Running.Business.RECEIPTDOCUMENT rECEIPTDOCUMENT = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
+                Running.Business.RECEIPTDOCUMENT receiptDocument = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
                 // Receipts are matched by Proinst_ID. Joint sign-offs, attachments and opinions
                 // are matched by HIGHWAYPROINST_ID.
-                List<Running.Business.RECEIPTDOCUMENT> myList = rECEIPTDOCUMENT.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
+                List<Running.Business.RECEIPTDOCUMENT> myList = receiptDocument.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
                 foreach (Running.Business.RECEIPTDOCUMENT item in myList)
                 {
                     // Each record is deleted one by one. An empty list simply skips the step.
                     item.Delete();
                 }
                 //删除会签单
-                Running.Business.JOINTLYSIGN jointLySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
-                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointLySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
+                Running.Business.JOINTLYSIGN jointlySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
+                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointlySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
 
 
                 foreach (Running.Business.JOINTLYSIGN item in myJointlySignList)
@@ -117,27 +117,27 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                     return false;
                 }
                 //把收件单归档
-                Running.Business.RECEIPTDOCUMENT rECEIPTDOCUMENT = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
+                Running.Business.RECEIPTDOCUMENT receiptDocument = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
                 // Archiving only copies records. The running records are not deleted here, so
                 // ending or deleting the case is a separate step.
-                List<Running.Business.RECEIPTDOCUMENT> myList = rECEIPTDOCUMENT.FillCollection("WHERE PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
+                List<Running.Business.RECEIPTDOCUMENT> myList = receiptDocument.FillCollection("WHERE PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
                 foreach (Running.Business.RECEIPTDOCUMENT item in myList)
                 {
-                    Storage.Business.RECEIPTDOCUMENT sto_rECEIPTDOCUMENT = new Storage.Business.RECEIPTDOCUMENT(WorkFlowProInst);
+                    Storage.Business.RECEIPTDOCUMENT sto_receiptDocument = new Storage.Business.RECEIPTDOCUMENT(WorkFlowProInst);
                     // A new storage object is created for each record, so every copy is inserted
                     // as its own row.
-                    sto_rECEIPTDOCUMENT.CopyFrom(item);
-                    sto_rECEIPTDOCUMENT.Insert();
+                    sto_receiptDocument.CopyFrom(item);
+                    sto_receiptDocument.Insert();
                 }
 
                 //把会签单归档
-                Running.Business.JOINTLYSIGN jointLySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
-                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointLySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
+                Running.Business.JOINTLYSIGN jointlySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
+                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointlySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
                 foreach (Running.Business.JOINTLYSIGN item in myJointlySignList)
                 {
-                    Storage.Business.JOINTLYSIGN sto_jointlySing = new Storage.Business.JOINTLYSIGN(WorkFlowProInst);
-                    sto_jointlySing.CopyFrom(item);
-                    sto_jointlySing.Insert();
+                    Storage.Business.JOINTLYSIGN sto_jointlySign = new Storage.Business.JOINTLYSIGN(WorkFlowProInst);
+                    sto_jointlySign.CopyFrom(item);
+                    sto_jointlySign.Insert();
                 }
 
                 //把附件归档
@@ -161,11 +161,11 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 }
 
                 //归档项目信息
-                Storage.Business.HIGHWAYPROINST sto_hIGHWAYPROINST = new Storage.Business.HIGHWAYPROINST(WorkFlowProInst);
+                Storage.Business.HIGHWAYPROINST sto_highwayProInst = new Storage.Business.HIGHWAYPROINST(WorkFlowProInst);
                 // The case record is archived last, after all of its child records have been
                 // copied.
-                sto_hIGHWAYPROINST.CopyFrom(_HIGHWAYPROINST);
-                sto_hIGHWAYPROINST.Insert();
+                sto_highwayProInst.CopyFrom(_HIGHWAYPROINST);
+                sto_highwayProInst.Insert();
 
                 // Returning true means every copy was inserted without an exception. Nothing here
                 // checks for existing archived copies, so calling this twice inserts the records
@@ -200,15 +200,15 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 }
 
                 //删除收件单
-                Running.Business.RECEIPTDOCUMENT rECEIPTDOCUMENT = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
-                List<Running.Business.RECEIPTDOCUMENT> myList = rECEIPTDOCUMENT.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
+                Running.Business.RECEIPTDOCUMENT receiptDocument = new Running.Business.RECEIPTDOCUMENT(WorkFlowProInst);
+                List<Running.Business.RECEIPTDOCUMENT> myList = receiptDocument.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString());
                 foreach (Running.Business.RECEIPTDOCUMENT item in myList)
                 {
                     item.Delete();
                 }
                 //删除会签单
-                Running.Business.JOINTLYSIGN jointLySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
-                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointLySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
+                Running.Business.JOINTLYSIGN jointlySign = new Running.Business.JOINTLYSIGN(WorkFlowProInst);
+                List<Running.Business.JOINTLYSIGN> myJointlySignList = jointlySign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString());
 
 
                 foreach (Running.Business.JOINTLYSIGN item in myJointlySignList)
