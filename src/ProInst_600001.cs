@@ -42,15 +42,15 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 }
 
                 JOINTLYSIGN jointlysign = new JOINTLYSIGN(WorkFlowProInst);
-                foreach (JOINTLYSIGN item1 in jointlysign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
+                foreach (JOINTLYSIGN item in jointlysign.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
                 {
-                    item1.Delete();
+                    item.Delete();
                 }
 
                 ATTACHMENT attachment = new ATTACHMENT(WorkFlowProInst);
-                foreach (ATTACHMENT item2 in attachment.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
+                foreach (ATTACHMENT item in attachment.FillCollection("where PROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
                 {
-                    item2.Delete();
+                    item.Delete();
                 }
                 ACTINSTOPINION ACT = new ACTINSTOPINION(WorkFlowProInst);
                 foreach (var item in ACT.FillCollection("WHERE HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID, null))
