@@ -83,8 +83,8 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                     return false;
                 }
                 //收件单入库
-                RECEIPTDOCUMENT Model1 = new RECEIPTDOCUMENT(WorkFlowProInst);
-                foreach (RECEIPTDOCUMENT RunningModel in Model1.FillCollection("WHERE PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString(), null))
+                RECEIPTDOCUMENT ReceiptDocument = new RECEIPTDOCUMENT(WorkFlowProInst);
+                foreach (RECEIPTDOCUMENT RunningModel in ReceiptDocument.FillCollection("WHERE PROINST_ID = " + _HIGHWAYPROINST.Proinst_ID.ToString(), null))
                 {
                     // Each working row is copied into a new archive object and inserted. The
                     // working rows are left in place here.
