@@ -129,9 +129,9 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 List<JOINTLYSIGN> JOINTLYSIGNList = JOINTLYSIGN.FillCollection("where HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString(), null);
                 foreach (JOINTLYSIGN tmpJOINTLYSIGN in JOINTLYSIGNList)
                 {
-                    SuperMap.RealEstate.HighWay.Storage.Business.JOINTLYSIGN JOINTLYSIGNTrue = new SuperMap.RealEstate.HighWay.Storage.Business.JOINTLYSIGN(WorkFlowProInst);
-                    JOINTLYSIGNTrue.CopyFrom(tmpJOINTLYSIGN, true);
-                    JOINTLYSIGNTrue.Insert();
+                    SuperMap.RealEstate.HighWay.Storage.Business.JOINTLYSIGN tmpJOINTLYSIGNDB = new SuperMap.RealEstate.HighWay.Storage.Business.JOINTLYSIGN(WorkFlowProInst);
+                    tmpJOINTLYSIGNDB.CopyFrom(tmpJOINTLYSIGN, true);
+                    tmpJOINTLYSIGNDB.Insert();
                 }
                 #endregion
 
@@ -149,11 +149,11 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 #region 环节处理意见
                 ACTINSTOPINION ACTINSTOPINION = new ACTINSTOPINION(WorkFlowProInst);
                 List<ACTINSTOPINION> ACTINSTOPINIONs = ACTINSTOPINION.FillCollection("WHERE HIGHWAYPROINST_ID = " + _HIGHWAYPROINST.HIGHWAYPROINST_ID.ToString(), null);
-                foreach (ACTINSTOPINION tmpACTINSTOPINIONs in ACTINSTOPINIONs)
+                foreach (ACTINSTOPINION tmpACTINSTOPINION in ACTINSTOPINIONs)
                 {
-                    SuperMap.RealEstate.HighWay.Storage.Business.ACTINSTOPINION tmpACTINSTOPINION = new SuperMap.RealEstate.HighWay.Storage.Business.ACTINSTOPINION(WorkFlowProInst);
-                    tmpACTINSTOPINION.CopyFrom(tmpACTINSTOPINIONs, true);
-                    tmpACTINSTOPINION.Insert();
+                    SuperMap.RealEstate.HighWay.Storage.Business.ACTINSTOPINION tmpACTINSTOPINIONDB = new SuperMap.RealEstate.HighWay.Storage.Business.ACTINSTOPINION(WorkFlowProInst);
+                    tmpACTINSTOPINIONDB.CopyFrom(tmpACTINSTOPINION, true);
+                    tmpACTINSTOPINIONDB.Insert();
                 }
                 #endregion
 
