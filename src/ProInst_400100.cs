@@ -104,7 +104,6 @@ namespace SuperMap.RealEstate.HighWay.Plugins
                 ErrorString = "当前流程不存在";
                 return false;
             }
-            Transaction transaction = new Transaction();
             //报销单
             EXPENSEBILL EXPENSEBILL = new EXPENSEBILL(WorkFlowProInst);
             EXPENSEBILL.AddSearchParameter("HIGHWAYPROINST_ID", this._HIGHWAYPROINST.HIGHWAYPROINST_ID);
